@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.Drawing;
@@ -75,7 +76,7 @@ namespace WelvoLix {
         private Label labVFMsg1;
         private DataGridView dgvLeadTimeTable;
 
-        private static DbProviderFactory dbFactory = DbProviderFactories.GetFactory("System.Data.OleDb");
+        private static DbProviderFactory dbFactory = DbProviderFactories.GetFactory(ConfigurationManager.AppSettings["LeadTimeDbProvider"] ?? "System.Data.OleDb");
 
         public enum Attrib {
             ValveTypeId = 0,
