@@ -61,13 +61,17 @@ namespace WelvoLixTests {
             return lead.sRegLeadTime + " " + lead.sRegFactory + " " + lead.sBestLeadTime + " " + lead.sBestFactory;
         }
 
+        DataRow[] GridRows() {
+            return ((DataTable)Find<DataGridView>("dgvLeadTimeTable").DataSource).Rows.Cast<DataRow>().ToArray();
+        }
+
         string[] Components() {
-            return ((DataTable)Find<DataGridView>("dgvLeadTimeTable").DataSource).Rows.Cast<DataRow>().Select(r => r["Component"].ToString()).ToArray();
+            return GridRows().Select(r => r["Component"].ToString()).ToArray();
         }
 
         /// <summary>A component row's AV, CO and IN cells, then the best factory's.</summary>
         string Cells(string component) {
-            DataRow row = ((DataTable)Find<DataGridView>("dgvLeadTimeTable").DataSource).Rows.Cast<DataRow>().Single(r => r["Component"].ToString() == component);
+            DataRow row = GridRows().Single(r => r["Component"].ToString() == component);
             return row["AV"] + " " + row["CO"] + " " + row["IN"] + " " + row["ValueShortest"];
         }
 
