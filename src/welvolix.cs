@@ -542,7 +542,7 @@ namespace WelvoLix {
             DataTable dtParms = GetDataTable(leadConnection, query);
             try {
                 if(dtParms.Rows.Count == 0) {
-                    return null;
+                    return new ArrayList();
                 }
 
                 parms = new ArrayList();

@@ -88,6 +88,11 @@ namespace WelvoLixTests {
             Assert.Equal("12 10 7 7", Cells("Total"));
             Assert.Equal("Component CO IN**", VisibleHeaders());
             Assert.False(Find<Label>("labNA").Visible);
+
+            // Paint's stored query takes no parameter.
+            Show(productLine: 5);
+            Assert.Equal("6 CO 4 IN", Results());
+            Assert.Equal("1 2 1 1", Cells("Paint"));
         }
 
         [Fact]
