@@ -1321,6 +1321,11 @@ namespace WelvoLix {
             if(disposing && (components != null)) {
                 components.Dispose();
             }
+            if(disposing) {
+                leadConnection.Dispose();
+                dtFactoryData.Dispose();
+                dtLeadTimeTable.Dispose();
+            }
             base.Dispose(disposing);
         }
 
