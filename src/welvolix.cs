@@ -231,7 +231,7 @@ namespace WelvoLix {
                 // Fast-track lines never touch the database. They show a fixed message and report
                 // the same value for the regional and best totals. Example: product line 4 reports
                 // "<6" and lines 2 and 15 report "<2". Any other product line shows "Data not
-                // available" and returns.
+                // available", reports "CF" for both totals and returns.
                 if(isValvFast) {
                     labNA.Visible = false;
 
@@ -250,6 +250,8 @@ namespace WelvoLix {
                                 break;
                             }
                         default: {
+                                sRegLeadTime = "CF";
+                                sBestLeadTime = "CF";
                                 labVFMsg1.Visible = false;
                                 labVFMsg2.Visible = false;
                                 dgvLeadTimeTable.Visible = true;

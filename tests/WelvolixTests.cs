@@ -109,6 +109,7 @@ namespace WelvoLixTests {
             }
 
             Show(productLine: 3, isValvFast: true);
+            Assert.Equal("CF CF", lead.sRegLeadTime + " " + lead.sBestLeadTime);
             Assert.True(Find<Label>("labNA").Visible);
             Assert.False(Find<Label>("labVFMsg1").Visible);
         }
