@@ -837,15 +837,15 @@ namespace WelvoLix {
                 // A component row is added only when at least one factory holds a value that is
                 // neither N/A nor 0. Example: values (0, N/A, 0) are left out, while (0, CF, 0) is
                 // kept.
-                bool noLeadTimeToAdd = false;
+                bool hasLeadTimeToAdd = false;
                 foreach(LeadTimeVal v in tlt.leadTimeVals) {
                     if((v.value != NA_VAL) && (v.value != 0)) {
-                        noLeadTimeToAdd = true;
+                        hasLeadTimeToAdd = true;
                         break;
                     }
                 }
 
-                if(noLeadTimeToAdd) {
+                if(hasLeadTimeToAdd) {
                     dr = dt.Rows.Add();
 
                     dr["Component"] = tlt.leadTimeRef.ToString();
