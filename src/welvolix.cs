@@ -69,7 +69,7 @@ namespace WelvoLix {
         private Label labTotalTitle;
         private ToolTip ttDisclaimer;
         private ContextMenuStrip cmFactoryList;
-        private Label label1;
+        private Label labBestAvailable;
         private Label labNA;
         private Panel pnlDataGrid;
         private Label labVFMsg2;
@@ -1343,7 +1343,7 @@ namespace WelvoLix {
             this.labVFMsg1 = new System.Windows.Forms.Label();
             this.dgvLeadTimeTable = new System.Windows.Forms.DataGridView();
             this.labNA = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labBestAvailable = new System.Windows.Forms.Label();
             this.ttDisclaimer = new System.Windows.Forms.ToolTip(this.components);
             this.cmFactoryList = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.flowLayoutPanel1.SuspendLayout();
@@ -1393,7 +1393,7 @@ namespace WelvoLix {
             this.pnlData.BackColor = System.Drawing.SystemColors.Control;
             this.pnlData.Controls.Add(this.pnlDataGrid);
             this.pnlData.Controls.Add(this.labNA);
-            this.pnlData.Controls.Add(this.label1);
+            this.pnlData.Controls.Add(this.labBestAvailable);
             this.pnlData.Location = new System.Drawing.Point(3, 28);
             this.pnlData.Name = "pnlData";
             this.pnlData.Size = new System.Drawing.Size(200, 98);
@@ -1474,14 +1474,14 @@ namespace WelvoLix {
             this.labNA.Text = "Data not available";
             this.labNA.Visible = false;
             // 
-            // label1
+            // labBestAvailable
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(0, 81);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(85, 13);
-            this.label1.TabIndex = 1;
-            this.label1.Text = "** Best Available";
+            this.labBestAvailable.AutoSize = true;
+            this.labBestAvailable.Location = new System.Drawing.Point(0, 81);
+            this.labBestAvailable.Name = "labBestAvailable";
+            this.labBestAvailable.Size = new System.Drawing.Size(85, 13);
+            this.labBestAvailable.TabIndex = 1;
+            this.labBestAvailable.Text = "** Best Available";
             // 
             // ttDisclaimer
             // 
