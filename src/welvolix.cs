@@ -391,8 +391,8 @@ namespace WelvoLix {
         private void cmFactoryList_ItemClicked(Object sender, ToolStripItemClickedEventArgs e) {
             // Menu items have the form "CODE - name - Contact: ...". The text before the first '-'
             // must therefore equal the factory code used as a grid column header.
-            string[] temp = e.ClickedItem.Text.Split('-');
-            SelectVisibleColumn(temp[0].Trim());
+            string[] itemParts = e.ClickedItem.Text.Split('-');
+            SelectVisibleColumn(itemParts[0].Trim());
         }
 
         private void PopulateContextMenu() {
