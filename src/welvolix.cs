@@ -219,156 +219,148 @@ namespace WelvoLix {
                                     int[] attrId, String[] multiAttrId, bool isValvFast, bool resetFactory = false) {
             InitDebug();
 
+            ClearOutput();
+
+            // Fast-track lines never touch the database. They show a fixed message and report
+            // the same value for the regional and best totals. Example: product line 4 reports
+            // "<6" and lines 2 and 15 report "<2". Any other product line shows "Data not
+            // available", reports "CF" for both totals and returns.
+            if(isValvFast) {
+                labNA.Visible = false;
+
+                switch(productLineId) {
+                    case 4: {
+                            labVFMsg1.Text = "<6 weeks* (Aftermarket Center)";
+                            sRegLeadTime = "<6";
+                            sBestLeadTime = "<6";
+                            break;
+                        }
+                    case 15:
+                    case 2: {
+                            labVFMsg1.Text = "<2 weeks* (Aftermarket Center)";
+                            sRegLeadTime = "<2";
+                            sBestLeadTime = "<2";
+                            break;
+                        }
+                    default: {
+                            sRegLeadTime = "CF";
+                            sBestLeadTime = "CF";
+                            labVFMsg1.Visible = false;
+                            labVFMsg2.Visible = false;
+                            dgvLeadTimeTable.Visible = true;
+                            labNA.Visible = true;
+                            this.Update();
+                            this.Refresh();
+                            return;
+                        }
+                }
+
+                labVFMsg1.Visible = true;
+                labVFMsg2.Visible = true;
+                dgvLeadTimeTable.Visible = false;
+                this.Update();
+                this.Refresh();
+                return;
+            } else {
+                labVFMsg1.Visible = false;
+                labVFMsg2.Visible = false;
+                dgvLeadTimeTable.Visible = true;
+                this.Update();
+                this.Refresh();
+            }
+
+            if(OpenDBConnection() == false) {
+                return;
+            }
+
             try {
-                for(int i = 0; i < attrId.Length; i++) {
+                regionalFactoryId = GetFactoryFromFacility(facilityId);
+                // A facility with no row in SYS_REGION_FACTORY_L yields 0, and in that case
+                // the Avon factory is used as the regional factory.
+                if(regionalFactoryId == 0)                        //if facility not defined, default to factory A
+                    regionalFactoryId = (int)Factory.Avon;
+
+                if((currentFactoryId == -1) | (resetFactory == true)) {
+                    currentFactoryId = regionalFactoryId;
                 }
 
-                for(int i = 0; i < multiAttrId.Length; i++) {
+                // Factory data must be loaded before any call to GetFactoryDataString,
+                // InitFactoryLeadTimeArray or GetFactoryArrayIndex, because all of them read
+                // dtFactoryData or factoryIds.
+                if(GetFactoryData() == false) {
+                    return;
                 }
 
-                ClearOutput();
+                // These defaults are set before the early returns below, so a call that finds
+                // no data still reports "CF" for both totals instead of values left over from
+                // the previous call.
+                sRegLeadTime = "CF";
+                sRegFactory = GetFactoryDataString(currentFactoryId, FactoryDataColumn.Code);
+                sBestLeadTime = "CF";
+                sBestFactory = "-";
 
-                // Fast-track lines never touch the database. They show a fixed message and report
-                // the same value for the regional and best totals. Example: product line 4 reports
-                // "<6" and lines 2 and 15 report "<2". Any other product line shows "Data not
-                // available", reports "CF" for both totals and returns.
-                if(isValvFast) {
-                    labNA.Visible = false;
-
-                    switch(productLineId) {
-                        case 4: {
-                                labVFMsg1.Text = "<6 weeks* (Aftermarket Center)";
-                                sRegLeadTime = "<6";
-                                sBestLeadTime = "<6";
-                                break;
-                            }
-                        case 15:
-                        case 2: {
-                                labVFMsg1.Text = "<2 weeks* (Aftermarket Center)";
-                                sRegLeadTime = "<2";
-                                sBestLeadTime = "<2";
-                                break;
-                            }
-                        default: {
-                                sRegLeadTime = "CF";
-                                sBestLeadTime = "CF";
-                                labVFMsg1.Visible = false;
-                                labVFMsg2.Visible = false;
-                                dgvLeadTimeTable.Visible = true;
-                                labNA.Visible = true;
-                                this.Update();
-                                this.Refresh();
-                                return;
-                            }
-                    }
-
-                    labVFMsg1.Visible = true;
-                    labVFMsg2.Visible = true;
-                    dgvLeadTimeTable.Visible = false;
-                    this.Update();
-                    this.Refresh();
+                if((valveTypeId < 0) || (productLineId <= 0)) {
+                    this.labNA.Visible = true;
                     return;
                 } else {
-                    labVFMsg1.Visible = false;
-                    labVFMsg2.Visible = false;
-                    dgvLeadTimeTable.Visible = true;
-                    this.Update();
-                    this.Refresh();
+                    this.labNA.Visible = false;
                 }
 
-                if(OpenDBConnection() == false) {
+                PopulateContextMenu();
+
+                ArrayList leadtimes = CVGetLeadTimes(valveTypeId, productLineId, actuatorTypeId, langId, attrId, multiAttrId);
+
+                if((leadtimes == null) || (leadtimes.Count == 0)) {
+                    this.labNA.Visible = true;
                     return;
+                } else {
+                    this.labNA.Visible = false;
                 }
 
-                try {
-                    regionalFactoryId = GetFactoryFromFacility(facilityId);
-                    // A facility with no row in SYS_REGION_FACTORY_L yields 0, and in that case
-                    // the Avon factory is used as the regional factory.
-                    if(regionalFactoryId == 0)                        //if facility not defined, default to factory A
-                        regionalFactoryId = (int)Factory.Avon;
+                // The order matters. Parallel entries are first collapsed into one leading row
+                // that holds the maximum per factory. Only then are repeated non-parallel
+                // entries merged by leadTimeId, and the totals are calculated after both
+                // steps.
+                ProcessParallelLeadTimes(ref leadtimes);
+                ProcessNonParallelMultiOptionLeadTimes(ref leadtimes);
 
-                    if((currentFactoryId == -1) | (resetFactory == true)) {
-                        currentFactoryId = regionalFactoryId;
+                int shortestFactoryId;
+                CalcTotalLeadTimes(leadtimes, out shortestFactoryId);
+
+                // The sentinels become display text here. The best factory code is shown as
+                // "-" when the best total is CF or N/A, because no factory actually wins in
+                // that case.
+                foreach(LeadTimeVal v in totals) {
+                    if(v.factoryId == currentFactoryId) {
+                        sRegLeadTime = (v.value == CF_VAL) ? "CF" : ((v.value == NA_VAL) ? "N/A" : v.value.ToString());
+                        sRegFactory = GetFactoryDataString(currentFactoryId, FactoryDataColumn.Code);
                     }
 
-                    // Factory data must be loaded before any call to GetFactoryDataString,
-                    // InitFactoryLeadTimeArray or GetFactoryArrayIndex, because all of them read
-                    // dtFactoryData or factoryIds.
-                    if(GetFactoryData() == false) {
-                        return;
+                    if(v.factoryId == shortestFactoryId) {
+                        sBestLeadTime = (v.value == CF_VAL) ? "CF" : ((v.value == NA_VAL) ? "N/A" : v.value.ToString());
+                        sBestFactory = ((v.value == CF_VAL) || (v.value == NA_VAL)) ? "-" : GetFactoryDataString(shortestFactoryId, FactoryDataColumn.Code);
                     }
+                }
 
-                    // These defaults are set before the early returns below, so a call that finds
-                    // no data still reports "CF" for both totals instead of values left over from
-                    // the previous call.
-                    sRegLeadTime = "CF";
-                    sRegFactory = GetFactoryDataString(currentFactoryId, FactoryDataColumn.Code);
-                    sBestLeadTime = "CF";
-                    sBestFactory = "-";
+                if(dtLeadTimeTable != null) {
+                    dtLeadTimeTable.Clear();
+                    dtLeadTimeTable.Dispose();
+                }
 
-                    if((valveTypeId < 0) || (productLineId <= 0)) {
-                        this.labNA.Visible = true;
-                        return;
-                    } else {
-                        this.labNA.Visible = false;
-                    }
+                dtLeadTimeTable = BuildLeadTimeTableForView(leadtimes, shortestFactoryId);
 
-                    PopulateContextMenu();
-
-                    ArrayList leadtimes = CVGetLeadTimes(valveTypeId, productLineId, actuatorTypeId, langId, attrId, multiAttrId);
-
-                    if((leadtimes == null) || (leadtimes.Count == 0)) {
-                        this.labNA.Visible = true;
-                        return;
-                    } else {
-                        this.labNA.Visible = false;
-                    }
-
-                    // The order matters. Parallel entries are first collapsed into one leading row
-                    // that holds the maximum per factory. Only then are repeated non-parallel
-                    // entries merged by leadTimeId, and the totals are calculated after both
-                    // steps.
-                    ProcessParallelLeadTimes(ref leadtimes);
-                    ProcessNonParallelMultiOptionLeadTimes(ref leadtimes);
-
-                    int shortestFactoryId;
-                    CalcTotalLeadTimes(leadtimes, out shortestFactoryId);
-
-                    // The sentinels become display text here. The best factory code is shown as
-                    // "-" when the best total is CF or N/A, because no factory actually wins in
-                    // that case.
-                    foreach(LeadTimeVal v in totals) {
-                        if(v.factoryId == currentFactoryId) {
-                            sRegLeadTime = (v.value == CF_VAL) ? "CF" : ((v.value == NA_VAL) ? "N/A" : v.value.ToString());
-                            sRegFactory = GetFactoryDataString(currentFactoryId, FactoryDataColumn.Code);
-                        }
-
-                        if(v.factoryId == shortestFactoryId) {
-                            sBestLeadTime = (v.value == CF_VAL) ? "CF" : ((v.value == NA_VAL) ? "N/A" : v.value.ToString());
-                            sBestFactory = ((v.value == CF_VAL) || (v.value == NA_VAL)) ? "-" : GetFactoryDataString(shortestFactoryId, FactoryDataColumn.Code);
-                        }
-                    }
-
-                    if(dtLeadTimeTable != null) {
-                        dtLeadTimeTable.Clear();
-                        dtLeadTimeTable.Dispose();
-                    }
-
-                    dtLeadTimeTable = BuildLeadTimeTableForView(leadtimes, shortestFactoryId);
-
-                    if((dtLeadTimeTable == null) || (dtLeadTimeTable.Rows.Count == 0)) {
-                        this.labNA.Visible = true;
-                        return;
-                    } else {
-                        this.labNA.Visible = false;
-                    }
-
-                    SetupDataGridView(shortestFactoryId);
+                if((dtLeadTimeTable == null) || (dtLeadTimeTable.Rows.Count == 0)) {
+                    this.labNA.Visible = true;
                     return;
-                } finally {
-                    CloseDBConnection();
+                } else {
+                    this.labNA.Visible = false;
                 }
-            } finally { }
+
+                SetupDataGridView(shortestFactoryId);
+                return;
+            } finally {
+                CloseDBConnection();
+            }
         }
 
         public void InitDebug() {
