@@ -1234,10 +1234,6 @@ namespace WelvoLix {
             for(int i = 0; i < multiNames.Length; i++) {
                 typeLeadTime lt2 = lt;
 
-                if(lt.leadTimeVals != null) {
-                    lt2.leadTimeVals = lt.leadTimeVals;
-                }
-
                 string[] multiVals = multiNames[i].Split(':');
 
                 if(multiVals.Length != parms.Count) {
