@@ -840,7 +840,7 @@ namespace WelvoLix {
                 if(hasLeadTimeToAdd) {
                     dr = dt.Rows.Add();
 
-                    dr["Component"] = tlt.leadTimeRef.ToString();
+                    dr["Component"] = tlt.leadTimeRef;
 
                     switch(((LeadTimeVal)tlt.leadTimeVals[j]).value) {
                         case CF_VAL:
