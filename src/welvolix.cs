@@ -206,7 +206,7 @@ namespace WelvoLix {
         }
 
         public void SetDataSource(string sourceFileName) {
-            connString = "Provider=Microsoft.Jet.OLEDB.4.0;jet oledb:database password=PLACEHOLDER_PASSWORD;Data Source=" + sourceFileName + ";";
+            connString = DEFAULT_CONNSTRING + "Data Source=" + sourceFileName + ";";
         }
 
         /// <summary>
